@@ -42,6 +42,8 @@ public class GameController : MonoBehaviour {
 
         playingData = new PlayingData();
         Player.Api.OnGameStart();
+        // The tutorial panel shows until the first game starts.
+        PlayerPrefs.SetInt("ss.tut", 1);
     }
 
     public void EndGame() {
