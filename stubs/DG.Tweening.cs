@@ -69,31 +69,23 @@ namespace DG.Tweening {
 
     public static class ShortcutExtensions {
         public static Tween DOLocalMove(this Transform target, Vector3 endValue, float duration) {
-            return Tween.Run(duration, () => {
-                var from = target.localPosition;
-                return k => target.localPosition = Vector3.LerpUnclamped(from, endValue, k);
-            });
+            return Move(target, duration, p => endValue);
         }
 
         public static Tween DOLocalMoveY(this Transform target, float endValue, float duration) {
-            return Tween.Run(duration, () => {
-                var from = target.localPosition.y;
-                return k => {
-                    var p = target.localPosition;
-                    p.y = from + (endValue - from) * k;
-                    target.localPosition = p;
-                };
-            });
+            return Move(target, duration, p => new Vector3(p.x, endValue, p.z));
         }
 
         public static Tween DOLocalMoveZ(this Transform target, float endValue, float duration) {
+            return Move(target, duration, p => new Vector3(p.x, p.y, endValue));
+        }
+
+        /// <summary>end gives the end position from the start position.</summary>
+        static Tween Move(Transform target, float duration, Func<Vector3, Vector3> end) {
             return Tween.Run(duration, () => {
-                var from = target.localPosition.z;
-                return k => {
-                    var p = target.localPosition;
-                    p.z = from + (endValue - from) * k;
-                    target.localPosition = p;
-                };
+                var from = target.localPosition;
+                var to = end(from);
+                return k => target.localPosition = Vector3.LerpUnclamped(from, to, k);
             });
         }
     }

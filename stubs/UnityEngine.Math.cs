@@ -17,7 +17,6 @@ namespace UnityEngine {
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
@@ -99,7 +98,6 @@ namespace UnityEngine {
 
     public static class Mathf {
         public static int Max(int a, int b) { return Math.Max(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Pow(float f, float p) { return MathF.Pow(f, p); }
@@ -114,7 +112,5 @@ namespace UnityEngine {
 
         /// <summary>From min up to max, max excluded.</summary>
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-        /// <summary>From min up to max, both included.</summary>
-        public static float Range(float min, float max) { return min + (float) random.NextDouble() * (max - min); }
     }
 }

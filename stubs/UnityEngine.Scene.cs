@@ -124,9 +124,7 @@ namespace UnityEngine {
         public bool enabled = true;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction {
+    public sealed class WaitForSeconds {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
@@ -177,7 +175,6 @@ namespace UnityEngine {
 
         public Transform parent {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
         public void SetParent(Transform p, bool worldPositionStays = true) {

@@ -161,11 +161,9 @@ namespace UnityEngine {
         }
 
         public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) { return colors.TryGetValue(property, out var c) ? c : default(Color); }
     }
 
     public class Renderer : Component {
-        public bool enabled = true;
         public Material sharedMaterial;
         public Material material {
             get { return sharedMaterial; }
@@ -173,10 +171,9 @@ namespace UnityEngine {
         }
     }
 
-    /// <summary>Nothing is drawn: Play only counts the plays.</summary>
+    /// <summary>Nothing is drawn.</summary>
     public class ParticleSystem : Component {
-        public int plays;
-        public void Play(bool withChildren = true) { plays++; }
+        public void Play(bool withChildren = true) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
