@@ -33,10 +33,13 @@ public class GameTests : System.IDisposable {
     }
 
     /// <summary>
-    /// Puts the snake a step before a pillar of level 0's barrier.
+    /// Gives a pillar of level 0's barrier these blocks, as GroupPilar does, and puts the snake a
+    /// step before it.
     /// </summary>
-    Pilar BeforeBarrier() {
+    Pilar BeforeBarrier(int blocks, bool star) {
         var pilar = Levels[0].barrier.pilars[2];
+        pilar.blockCount = blocks;
+        pilar.Reset(star);
         this.scene.snake.head.position = pilar.box.transform.TransformPoint(pilar.box.center) - new Vector3(0, 0.5f, 1.2f);
         return pilar;
     }
@@ -87,9 +90,7 @@ public class GameTests : System.IDisposable {
     [Fact]
     public void Pillar_breaks_one_block_per_time_broken_down() {
         Start();
-        var pilar = BeforeBarrier();
-        pilar.blockCount = 3;
-        pilar.Reset(false);
+        var pilar = BeforeBarrier(3, false);
         var z = this.scene.snake.head.position.z;
         this.scene.Wait(0.15f);
 
@@ -103,9 +104,7 @@ public class GameTests : System.IDisposable {
     [Fact]
     public void Star_pillar_gives_super_mode() {
         Start();
-        var pilar = BeforeBarrier();
-        pilar.blockCount = 25;
-        pilar.Reset(true);
+        var pilar = BeforeBarrier(25, true);
         this.scene.Wait(0.1f);
 
         Assert.True(this.scene.snake.IsSuper);
@@ -119,7 +118,7 @@ public class GameTests : System.IDisposable {
     [Fact]
     public void Length_zero_ends_the_run_and_keeps_the_best_score() {
         Start();
-        BeforeBarrier();
+        BeforeBarrier(2, false);
         this.scene.snake.length = 1;
         this.scene.Wait(0.15f);
 
