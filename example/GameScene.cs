@@ -35,7 +35,7 @@ public class GameScene {
     /// <summary>
     /// Runs the method that the editor shows under this context menu item.
     /// </summary>
-    static void Menu(object target, string item) {
+    public static void Menu(object target, string item) {
         target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(m => m.GetCustomAttributes<ContextMenu>().Any(a => a.menuItem == item))
             .Invoke(target, null);

@@ -41,7 +41,7 @@ public class AssetDB : BRAVOLIA_AssetDB<AssetDB> {
     public ColorRange Colors_50;
 
 
-    [ContextMenu("Generate 10")]
+    [ContextMenu("Generate Star")]
     void GenerateStar() {
         this.Colors_Star.GenerateColors();
     }

@@ -47,8 +47,8 @@ public class EffectPool : MonoBehaviour {
             return;
         }
 
-        // Built once from the effects present at the first Play. Duplicate ids throw and unknown
-        // ids are ignored.
+        // Built from the effects present at the first Play after the pool's Awake. Duplicate ids
+        // throw and unknown ids are ignored.
         if (cache == null) {
             InitCache();
         }
@@ -69,5 +69,6 @@ public class EffectPool : MonoBehaviour {
 
     private void Awake() {
         api = this;
+        cache = null;
     }
 }

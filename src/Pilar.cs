@@ -84,6 +84,7 @@ public class Pilar : MonoBehaviour {
             StartCoroutine(RotateColors());
         }
 
+        if (this.tween != null) this.tween.Kill();
         var pos = holder.localPosition;
         pos.y = 0;
         holder.localPosition = pos;
@@ -128,8 +129,6 @@ public class Pilar : MonoBehaviour {
             targetPos.y -= 100;
         }
 
-
-        holder.localPosition = targetPos;
 
         if (this.tween != null) this.tween.Kill();
         this.tween = holder

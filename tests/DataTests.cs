@@ -154,7 +154,8 @@ public class DataTests {
             new GradientColorKey { color = new Color(0, 0, 0), time = 0 },
             new GradientColorKey { color = new Color(1, 1, 1), time = 1 },
         };
-        range.GenerateColors();
+        db.Colors_Star = range;
+        GameScene.Menu(db, "Generate Star");
         Assert.Equal(new[] { 0, 0.25f, 0.5f, 0.75f }, range.colors.Select(c => c.r));
     }
 

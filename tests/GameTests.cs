@@ -102,6 +102,17 @@ public class GameTests : System.IDisposable {
     }
 
     [Fact]
+    public void Broken_blocks_play_the_effects_of_a_rebuilt_scene() {
+        EffectPool.Play("broken_down", Vector3.zero);
+        var scene = GameScene.Build();
+        var fx = scene.root.GetComponentsInChildren<EffectPool>()[0].effects[0].pool[0];
+        EffectPool.Play("broken_down", Vector3.one);
+        scene.root.SetActive(false);
+
+        Assert.Equal(Vector3.one, fx.transform.position);
+    }
+
+    [Fact]
     public void Star_pillar_gives_super_mode() {
         Start();
         var pilar = BeforeBarrier(25, true);
