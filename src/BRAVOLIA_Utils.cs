@@ -20,7 +20,7 @@ public static class BRAVOLIA_Utils
     public const long BILLION = 1000000000;
     public const long TRILLION = 1000000000000;
     public const long QUADRILLION = 1000000000000000;
-    public const long PENTILLION = 1000000000000000000;
+    public const long QUINTILLION = 1000000000000000000;
 
     public static string FormatNumber(long value)
     {
@@ -48,7 +48,7 @@ public static class BRAVOLIA_Utils
 
 
         // The checks run from largest to smallest so each value takes only one suffix branch.
-        if (value > PENTILLION)
+        if (value > QUINTILLION)
         {
             value /= QUADRILLION;
             return String.Format(MONEY_TEXT_TEMPLATE, text, "#5555FF", "Q");

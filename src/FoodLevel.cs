@@ -38,13 +38,13 @@ public class FoodLevel : MonoBehaviour {
             total = cachePos.Count;
         }
 
-        var temp2 = new List<Vector3>();
+        var positions = new List<Vector3>();
 
         for (int i = 0; i < total; i++) {
-            temp2.Add(cachePos[i]);
+            positions.Add(cachePos[i]);
         }
 
-        return temp2;
+        return positions;
     }
 
     static FoodLevel() {

@@ -91,9 +91,9 @@ public class GameController : MonoBehaviour {
             // - 1.
             GroupPilar._lastStarIndex = - 1;
 
-            var fistPilarZ = data.FIRST_LEVEL_DISTANCE;
-            levelView.transform.localPosition = new Vector3(0, 0, fistPilarZ);
-            levelView.uniOffset = fistPilarZ;
+            var firstPilarZ = data.FIRST_LEVEL_DISTANCE;
+            levelView.transform.localPosition = new Vector3(0, 0, firstPilarZ);
+            levelView.uniOffset = firstPilarZ;
 
             // Saved transforms are restored before the snake and the views reset.
             for (var i = 0; i < InitState.Length; i++) {
