@@ -48,17 +48,15 @@ public class FoodLevel : MonoBehaviour {
     }
 
     static FoodLevel() {
-        var temp = new HashSet<int>();
-        temp.Add(0);
-        temp.Add(1);
-        temp.Add(10);
-        temp.Add(11);
-        temp.Add(20);
-        temp.Add(21);
-        temp.Add(30);
-        temp.Add(31);
-
-        skipZs = temp;
+        skipZs = new HashSet<int>();
+        skipZs.Add(0);
+        skipZs.Add(1);
+        skipZs.Add(10);
+        skipZs.Add(11);
+        skipZs.Add(20);
+        skipZs.Add(21);
+        skipZs.Add(30);
+        skipZs.Add(31);
     }
 
     public void Reset(int index) {

@@ -162,11 +162,9 @@ public class Pilar : MonoBehaviour {
             var pos = rd.transform.position;
             var color = listColors[i % c];
 
-            var mI = i;
-
             rd.gameObject.SetActive(false);
 
-            if (mI % n == 0) { 
+            if (i % n == 0) { 
                 EffectPool.Play("broken_down", pos, color);
             }
 
