@@ -37,7 +37,7 @@ public class GameController : MonoBehaviour {
     public void StartGame() {
         if (!Economy.isReady) return;
 
-        uiVS.state = 1;
+        uiVS.state = (int) State.GamePlay;
         state = State.GamePlay;
 
         playingData = new PlayingData();
@@ -50,18 +50,18 @@ public class GameController : MonoBehaviour {
 
         Player.Api.OnGameEnd(playingData.score);
 
-        uiVS.state = 2;
+        uiVS.state = (int) State.Result;
         state = State.Result;
     }
 
     public void Revive() {
         snake.Revive();
         playingData.reviveCount++;
-        uiVS.state = 1;
+        uiVS.state = (int) State.GamePlay;
         state = State.GamePlay;
     }
     public void RestartGame() {
-        uiVS.state = 0;
+        uiVS.state = (int) State.Main;
         state = State.Main;
     }
 
