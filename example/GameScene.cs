@@ -102,7 +102,7 @@ public class GameScene {
 
         s.ui = Make("UI", r).AddComponent<VisualState>();
         s.ui.panels = new[] { "main", "play", "result", "tutorial" }.Select(p => Make(p, s.ui.transform)).ToArray();
-        s.ui.state = 0;
+        s.ui.state = (int) GameController.State.Main;
 
         s.game = Make("GameController", r).AddComponent<GameController>();
         s.game.uiVS = s.ui;

@@ -18,8 +18,8 @@ public static class Program {
         while ((line = Console.ReadLine()) != null) {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
-            var screen = scene.ui.state;
-            var onResult = screen == 2;
+            var screen = (GameController.State) scene.ui.state;
+            var onResult = screen == GameController.State.Result;
             var value = 0f;
             if (words.Length > 1 && !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) {
                 Console.WriteLine(Help);
@@ -27,7 +27,7 @@ public static class Program {
             }
 
             switch (words[0]) {
-                case "start" when screen == 0 || screen == 3:
+                case "start" when screen == GameController.State.Main || screen == GameController.State.Tutorial:
                     scene.game.StartGame();
                     break;
                 case "revive" when onResult && GameController.playingData.reviveCount < Economy.Api.global.MAX_REVIVE:
